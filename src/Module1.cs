@@ -54,16 +54,72 @@ internal partial class Module1 {
     /// list is empty.
     /// </summary>
     [FixedAddressValueType]
-    internal unsafe static delegate*<void>* __onexitbegin_app_domain;
+    internal unsafe static void** __onexitbegin_app_domain;
 
     [FixedAddressValueType]
-    internal unsafe static delegate*<void>* __onexitend_app_domain;
+    internal unsafe static void** __onexitend_app_domain;
+
+    /// <summary>
+    /// uint.MaxValue in both means that no reason has been recorded.
+    /// </summary>
+    [FixedAddressValueType]
+    internal static uint __native_dllmain_reason = uint.MaxValue;
+
+    [FixedAddressValueType]
+    internal static uint __native_vcclrit_reason = uint.MaxValue;
+
+    [FixedAddressValueType]
+    internal static __enative_startup_state __native_startup_state;
+
+    /// <summary>
+    /// ca: the per-process start is done. cc: the native start is done. cg: this module did the
+    /// native start. cd: how many domains have started the module.
+    /// </summary>
+    [FixedAddressValueType]
+    internal static bool ca;
+
+    [FixedAddressValueType]
+    internal static bool cc;
+
+    [FixedAddressValueType]
+    internal static bool cg;
+
+    [FixedAddressValueType]
+    internal static int cd;
+
+    /// <summary>
+    /// The process exit list: co and cn bound it as the application-domain list is bound, and cm
+    /// is its capacity in slots. Both lists hold their function pointers as void*, since Mono
+    /// cannot compile a pointer to a function pointer.
+    /// </summary>
+    [FixedAddressValueType]
+    internal unsafe static void** co;
+
+    [FixedAddressValueType]
+    internal unsafe static void** cn;
+
+    [FixedAddressValueType]
+    internal static uint cm;
+
+    /// <summary>
+    /// The initializer tables hold metadata tokens of this module's methods, run through
+    /// ResolveMethod.
+    /// </summary>
+    internal static readonly int[] vtableInitializers = { };
+
+    internal static readonly int[] nativeInitializers = { };
+
+    internal static readonly int[] perProcessInitializers = { ((Action)RegisterProcessExit).Method.MetadataToken };
+
+    internal static readonly int[] perAppDomainInitializers = { ((Action)RegisterAppDomainExit).Method.MetadataToken };
+
+    internal static readonly Guid IID_IDirectJoyHack = new Guid("6b1f3c52-8e0d-4a7b-9c21-d4e5f6a7b8c9");
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern void* _getFiberPtrId();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt", EntryPoint = "_amsg_exit", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void _amsg_exit(int p0);
@@ -72,54 +128,50 @@ internal partial class Module1 {
     [SuppressUnmanagedCodeSecurity]
     public static extern void __security_init_cookie();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("kernel32", EntryPoint = "Sleep", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void Sleep(uint p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern void ThrowModuleLoadException(string p0, Exception p1);
+    public static void ThrowModuleLoadException(string p0, Exception p1) => CppRuntime.ThrowModuleLoadException(p0, p1);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern void ThrowModuleLoadException(string p0);
+    public static void ThrowModuleLoadException(string p0) => CppRuntime.ThrowModuleLoadException(p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt", EntryPoint = "AbortModuleLoad", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void AbortModuleLoad();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern void ThrowNestedModuleLoadException(Exception p0, Exception p1);
+    public static void ThrowNestedModuleLoadException(Exception p0, Exception p1) => CppRuntime.ThrowNestedModuleLoadException(p0, p1);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern void RegisterModuleUninitializer(EventHandler p0);
+    public static void RegisterModuleUninitializer(EventHandler p0) => CppRuntime.RegisterModuleUninitializer(p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt", EntryPoint = "_cexit", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void _cexit();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt", EntryPoint = "?terminate@@YAXXZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void terminate();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt", EntryPoint = "__FrameUnwindFilter", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern int GuidEquals(_GUID* p0, _GUID* p1);
+    public unsafe static int GuidEquals(_GUID* p0, _GUID* p1) => Win32.GuidEquals(p0, p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -147,7 +199,7 @@ internal partial class Module1 {
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern int IsDirty(CPersistStream* p0);
+    public unsafe static int IsDirty(CPersistStream* p0) => BaseClasses.IsDirty(p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -155,7 +207,7 @@ internal partial class Module1 {
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern int SetDirty(CPersistStream* p0, int p1);
+    public unsafe static int SetDirty(CPersistStream* p0, int p1) => BaseClasses.SetDirty(p0, p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -167,18 +219,18 @@ internal partial class Module1 {
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern void DestroyTransInPlaceFilter(CTransInPlaceFilter* p0);
+    public unsafe static void DestroyTransInPlaceFilter(CTransInPlaceFilter* p0) => BaseClasses.DestroyTransInPlaceFilter(p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern ISpecifyPropertyPages* GetSpecifyPropertyPages(ISpecifyPropertyPages* p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt", EntryPoint = "malloc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern void* @new(uint p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("kernel32", EntryPoint = "DeleteCriticalSection", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern void DeleteCriticalSection(_RTL_CRITICAL_SECTION* p0);
@@ -187,12 +239,12 @@ internal partial class Module1 {
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern int DllEntryPoint(HINSTANCE__* p0, uint p1, void* p2);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("ole32", EntryPoint = "CoTaskMemAlloc", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern void* CoTaskMemAlloc(uint p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("msvcrt", EntryPoint = "_CxxThrowException", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
@@ -249,7 +301,7 @@ internal partial class Module1 {
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern int GetPinVersion(CBaseFilter* p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt", EntryPoint = "free", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern void delete(void* p0);
@@ -260,7 +312,7 @@ internal partial class Module1 {
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern CTransInPlaceFilter* ConstructTransInPlaceFilter(CTransInPlaceFilter* p0, char* p1, IUnknown* p2, _GUID* p3, int* p4, [MarshalAs(UnmanagedType.U1)] bool p5);
+    public unsafe static CTransInPlaceFilter* ConstructTransInPlaceFilter(CTransInPlaceFilter* p0, char* p1, IUnknown* p2, _GUID* p3, int* p4, [MarshalAs(UnmanagedType.U1)] bool p5) => BaseClasses.ConstructTransInPlaceFilter(p0, p1, p2, p3, p4, p5);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -334,7 +386,7 @@ internal partial class Module1 {
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern int NewSegment(CTransformFilter* p0, long p1, long p2, double p3);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt", EntryPoint = "free", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern void DeleteArray(void* p0);
@@ -349,11 +401,11 @@ internal partial class Module1 {
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern CPersistStream* ConstructPersistStream(CPersistStream* p0, IUnknown* p1, int* p2);
+    public unsafe static CPersistStream* ConstructPersistStream(CPersistStream* p0, IUnknown* p1, int* p2) => BaseClasses.ConstructPersistStream(p0, p1, p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern void DestroyPersistStream(CPersistStream* p0);
+    public unsafe static void DestroyPersistStream(CPersistStream* p0) => BaseClasses.DestroyPersistStream(p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -363,10 +415,9 @@ internal partial class Module1 {
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern int WriteToStream(CPersistStream* p0, IStream* p1);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern char* wcsncpy(char* p0, char* p1, uint p2);
+    public unsafe static char* wcsncpy(char* p0, char* p1, uint p2) => Win32.wcsncpy(p0, p1, p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -378,7 +429,7 @@ internal partial class Module1 {
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern int GetInterface(IUnknown* p0, void** p1);
+    public unsafe static int GetInterface(IUnknown* p0, void** p1) => BaseClasses.GetInterface(p0, p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -386,7 +437,7 @@ internal partial class Module1 {
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern CBasePropertyPage* ConstructPropertyPage(CBasePropertyPage* p0, char* p1, IUnknown* p2, int p3, int p4);
+    public unsafe static CBasePropertyPage* ConstructPropertyPage(CBasePropertyPage* p0, char* p1, IUnknown* p2, int p3, int p4) => BaseClasses.ConstructPropertyPage(p0, p1, p2, p3, p4);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -432,14 +483,13 @@ internal partial class Module1 {
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern int Apply(CBasePropertyPage* p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern HWND__* SetParent(HWND__* p0, HWND__* p1);
+    public unsafe static HWND__* SetParent(HWND__* p0, HWND__* p1) => Win32.SetParent(p0, p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern void DestroyBaseObject(CBaseObject* p0);
+    public unsafe static void DestroyBaseObject(CBaseObject* p0) => BaseClasses.DestroyBaseObject(p0);
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsInitializationSafe() {
@@ -662,7 +712,7 @@ internal partial class Module1 {
             // below. Begin equal to end marks an empty list. The method returns 0 if
             // initialization fails.
             IntPtr intPtr = Marshal.AllocHGlobal(128);
-            co = (delegate*<void>*)intPtr.ToPointer();
+            co = (void**)intPtr.ToPointer();
             cn = co;
             cm = 32u;
             result = 1;
@@ -677,7 +727,7 @@ internal partial class Module1 {
             // Same layout as _initatexit_m, 32 slots. This variant reports 1 even when
             // initialization fails.
             IntPtr intPtr = Marshal.AllocHGlobal(128);
-            __onexitbegin_app_domain = (delegate*<void>*)intPtr.ToPointer();
+            __onexitbegin_app_domain = (void**)intPtr.ToPointer();
             __onexitend_app_domain = __onexitbegin_app_domain;
             __exit_list_size_app_domain = 32u;
         }
@@ -959,5 +1009,291 @@ internal partial class Module1 {
         GCHandle gchandle = (GCHandle)value;
         gchandle.Free();
         *(int*)e = 0;
+    }
+
+    /// <summary>
+    /// The start: runs when the module loads.
+    /// </summary>
+    [ModuleInitializer]
+    internal static unsafe void ModuleLoad() {
+        b.LanguageSupport languageSupport;
+        Construct(&languageSupport);
+        try {
+            Initialize(&languageSupport);
+        } finally {
+            Destruct(&languageSupport);
+        }
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool iu() {
+        return perProcessInitializers.Length != 0;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool iv() {
+        return nativeInitializers.Length != 0;
+    }
+
+    internal static unsafe void ix() {
+        // Mono has no call into another domain, so the callback runs on this thread.
+        KeepAliveCallback(null);
+    }
+
+    internal static unsafe void _initterm_m(int[] tokens) {
+        foreach (int token in tokens) {
+            ((delegate*<void>)ResolveMethod((delegate*<void*>)token))();
+        }
+    }
+
+    /// <summary>
+    /// The staged start. Each stage assigns its own text before it does its work, so a failure
+    /// is reported with the text of the stage that was running.
+    /// </summary>
+    [DebuggerStepThrough]
+    internal static unsafe void jl(b.LanguageSupport* e) {
+        AssignString((d*)e, "The C++ module failed to load during vtable initialization.\n");
+        vtablesState = b.Progress.State.Started;
+        _initterm_m(vtableInitializers);
+        vtablesState = b.Progress.State.Finished;
+        isDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
+        if (!isDefaultDomain) {
+            InitializeDefaultDomain(e);
+        }
+        if (NeedsInitialization() && IsInitializationSafe()) {
+            if (iv() && !cc && __native_startup_state == __enative_startup_state.__uninitialized) {
+                AssignString((d*)e, "The C++ module failed to load during native initialization.\n");
+                nativeState = b.Progress.State.Started;
+                __native_startup_state = __enative_startup_state.__initializing;
+                _initterm_m(nativeInitializers);
+                __native_startup_state = __enative_startup_state.__initialized;
+                cc = true;
+                cg = true;
+                nativeState = b.Progress.State.Finished;
+            }
+            if (iu() && !ca) {
+                AssignString((d*)e, "The C++ module failed to load during process initialization.\n");
+                perProcessState = b.Progress.State.Started;
+                _initatexit_m();
+                _initterm_m(perProcessInitializers);
+                ca = true;
+                perProcessState = b.Progress.State.Finished;
+            }
+        }
+        AssignString((d*)e, "The C++ module failed to load during appdomain initialization.\n");
+        perAppDomainState = b.Progress.State.Started;
+        _initatexit_app_domain();
+        _initterm_m(perAppDomainInitializers);
+        perAppDomainState = b.Progress.State.Finished;
+        initialized = 1;
+        RegisterUnloadEvents(e);
+    }
+
+    /// <summary>
+    /// The default domain's unload. Only a module whose native or per-process start is done has
+    /// anything to undo.
+    /// </summary>
+    internal static unsafe void jo() {
+        if (ca || cc) {
+            ProcessExitCallback(null);
+        }
+    }
+
+    /// <summary>
+    /// ka tells whether the lock of the exit lists exists, jz makes it.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool ka() {
+        fixed (b.i* root = &moduleRoot) {
+            return GetRootHandle(root) != null;
+        }
+    }
+
+    internal static unsafe void jz() {
+        fixed (b.i* root = &moduleRoot) {
+            *(int*)root = ((IntPtr)GCHandle.Alloc(new object())).ToInt32();
+        }
+    }
+
+    internal static unsafe int _atexit_m(delegate*<void> f) {
+        return AppendExit(co, ref cn, cm, f);
+    }
+
+    internal static unsafe int _atexit_m_appdomain(delegate*<void> f) {
+        return AppendExit(__onexitbegin_app_domain, ref __onexitend_app_domain, __exit_list_size_app_domain, f);
+    }
+
+    /// <summary>
+    /// Appends f to a list under the lock. A list that was not made, or that is full, takes
+    /// nothing, and -1 is returned.
+    /// </summary>
+    internal static unsafe int AppendExit(void** begin, ref void** end, uint size, delegate*<void> f) {
+        fixed (b.i* root = &moduleRoot) {
+            lock (((GCHandle)GetRootHandle(root)).Target) {
+                if (begin == null || end - begin >= size) {
+                    return -1;
+                }
+                *end = f;
+                end++;
+            }
+        }
+        return 0;
+    }
+
+    internal static unsafe void _exit_callback() {
+        RunExits(ref co, ref cn);
+    }
+
+    internal static unsafe void _app_exit_callback() {
+        RunExits(ref __onexitbegin_app_domain, ref __onexitend_app_domain);
+    }
+
+    /// <summary>
+    /// Runs a list last-in first-out, then frees it and leaves it empty.
+    /// </summary>
+    internal static unsafe void RunExits(ref void** begin, ref void** end) {
+        if (begin != null) {
+            while (end > begin) {
+                end--;
+                ((delegate*<void>)*end)();
+            }
+            Marshal.FreeHGlobal((IntPtr)begin);
+            begin = null;
+            end = null;
+        }
+    }
+
+    /// <summary>
+    /// kc undoes the start of this domain and kn that of the process. RegisterAppDomainExit and
+    /// RegisterProcessExit put them on the exit lists.
+    /// </summary>
+    internal static void kc() {
+        ResetInitialized();
+        ResetUnloading();
+        ResetIsDefaultDomain();
+        ResetPerAppDomainState();
+    }
+
+    internal static void kn() {
+        ResetVtablesState();
+        ResetPerProcessState();
+        ResetNativeState();
+    }
+
+    /// <summary>
+    /// Builds the filter in the 752 bytes at e and returns e. pName is the object's name, which
+    /// release builds leave null. The IDirectJoyHack part, p, starts at byte 180.
+    /// </summary>
+    internal static unsafe CDirectJoyHack* kr(CDirectJoyHack* e, int pName, IUnknown* punk, int* phr) {
+        CDirectJoyHack* p = (CDirectJoyHack*)((IntPtr)e + 180);
+        ConstructTransInPlaceFilter((CTransInPlaceFilter*)e, (char*)pName, punk, null, phr, true);
+        ConstructPersistStream((CPersistStream*)((IntPtr)p - 12), punk, phr);
+        // The block comes from malloc, so the name and the settings are zeroed here.
+        for (int i = 36; i < 568; i++) {
+            *(byte*)((IntPtr)p + i) = 0;
+        }
+        delegateWrapper wrapper = new delegateWrapper(p);
+        FileSystemWatcher watcher = new FileSystemWatcher();
+        watcher.Changed += new FileSystemEventHandler(wrapper.OnChanged);
+        *(int*)((IntPtr)p + 20) = ((IntPtr)GCHandle.Alloc(new DrawJoyHack())).ToInt32();
+        *(int*)((IntPtr)p + 24) = ((IntPtr)GCHandle.Alloc(watcher)).ToInt32();
+        *(int*)((IntPtr)p + 28) = ((IntPtr)GCHandle.Alloc(wrapper)).ToInt32();
+        AssignString(AllocRoot((d*)((IntPtr)p + 568)), "");
+        return e;
+    }
+
+    /// <summary>
+    /// The filter's answer to IID_IDirectJoyHack is its IDirectJoyHack part; the base filter
+    /// answers the rest.
+    /// </summary>
+    internal static unsafe int NonDelegatingQueryInterface(CDirectJoyHack* e, _GUID* riid, void** ppv) {
+        Guid iid = IID_IDirectJoyHack;
+        if (GuidEquals(riid, (_GUID*)&iid) != 0) {
+            return GetInterface((IUnknown*)((IntPtr)e + 180), ppv);
+        }
+        return NonDelegatingQueryInterface((CBaseFilter*)e, riid, ppv);
+    }
+
+    internal static unsafe int SetFileName(CDirectJoyHack* e, char* fn) {
+        char* fileName = (char*)((IntPtr)e + 36);
+        wcsncpy(fileName, fn, 260u);
+        // The watcher follows the file, so a change to it reloads it while immediate is on.
+        if (*fileName != '\0') {
+            string path = Path.GetFullPath(new string(fileName));
+            FileSystemWatcher watcher = GetWatcher((u*)((IntPtr)e + 24));
+            watcher.Path = Path.GetDirectoryName(path);
+            watcher.Filter = Path.GetFileName(path);
+        }
+        SetDirty((CPersistStream*)((IntPtr)e - 12), 1);
+        return 0;
+    }
+
+    /// <summary>
+    /// Frees the filter that starts at e: its slots, its base parts and its memory. The watcher is
+    /// stopped first, so no change reaches a freed filter.
+    /// </summary>
+    internal static unsafe void DestroyDirectJoyHack(CDirectJoyHack* e) {
+        CDirectJoyHack* p = (CDirectJoyHack*)((IntPtr)e + 180);
+        GetWatcher((u*)((IntPtr)p + 24)).Dispose();
+        FreeRoot((d*)((IntPtr)p + 568));
+        FreeRoot((v*)((IntPtr)p + 28));
+        FreeRoot((u*)((IntPtr)p + 24));
+        FreeRoot((s*)((IntPtr)p + 20));
+        DestroyPersistStream((CPersistStream*)((IntPtr)p - 12));
+        DestroyTransInPlaceFilter((CTransInPlaceFilter*)e);
+        delete((void*)e);
+    }
+
+    /// <summary>
+    /// Builds the page in the 56 bytes at e and returns e. The form stands for the dialog, so the
+    /// base gets no resource ids. The filter's IDirectJoyHack pointer (+40) and the form's slot
+    /// (+48) stay empty until OnConnect.
+    /// </summary>
+    internal static unsafe CDirectJoyHackProperties* mp(CDirectJoyHackProperties* e, IUnknown* lpunk, int* phr) {
+        ConstructPropertyPage((CBasePropertyPage*)e, null, lpunk, 0, 0);
+        *(IDirectJoyHack**)((IntPtr)e + 40) = null;
+        *(int*)((IntPtr)e + 48) = 0;
+        return e;
+    }
+
+    internal static unsafe int OnConnect(CDirectJoyHackProperties* e, IUnknown* pUnknown) {
+        if (pUnknown == null) {
+            return -2147467261;
+        }
+        Guid iid = IID_IDirectJoyHack;
+        IDirectJoyHack* filter;
+        NonDelegatingQueryInterface((CDirectJoyHack*)pUnknown, (_GUID*)&iid, (void**)&filter);
+        *(IDirectJoyHack**)((IntPtr)e + 40) = filter;
+        *(int*)((IntPtr)e + 48) = ((IntPtr)GCHandle.Alloc(new FilterPropertyFrom(filter))).ToInt32();
+        return 0;
+    }
+
+    /// <summary>
+    /// Shows the form inside the host's window.
+    /// </summary>
+    internal static unsafe int Activate(CDirectJoyHackProperties* e, HWND__* hwndParent, tagRECT* pRect, int fModal) {
+        FilterPropertyFrom form = GetForm((bb*)((IntPtr)e + 48));
+        SetParent((HWND__*)form.Handle, hwndParent);
+        form.Show();
+        return OnActivate((CBasePropertyPage*)e);
+    }
+
+    internal static unsafe FilterPropertyFrom GetForm(bb* e) {
+        IntPtr value = new IntPtr(*(int*)e);
+        GCHandle gchandle = (GCHandle)value;
+        return (FilterPropertyFrom)gchandle.Target;
+    }
+
+    /// <summary>
+    /// Frees the page at e. A page that was never connected has no form.
+    /// </summary>
+    internal static unsafe void DestroyDirectJoyHackProperties(CDirectJoyHackProperties* e) {
+        bb* form = (bb*)((IntPtr)e + 48);
+        if (*(int*)form != 0) {
+            GetForm(form).Close();
+            FreeRoot(form);
+        }
+        DestroyPropertyPage((CBasePropertyPage*)e);
+        delete((void*)e);
     }
 }

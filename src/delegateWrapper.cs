@@ -11,4 +11,12 @@ internal class delegateWrapper
     {
         pclass = p;
     }
+
+    /// <summary>
+    /// The watcher's Changed event: the file changed, so the filter reloads it.
+    /// </summary>
+    public unsafe void OnChanged(object source, System.IO.FileSystemEventArgs e)
+    {
+        Module1.Reload(pclass);
+    }
 }
