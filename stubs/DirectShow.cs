@@ -26,8 +26,8 @@ internal struct _FilterInfo { }
 internal struct _AllocatorProperties { }
 internal struct tagQuality { }
 internal struct tagPROPPAGEINFO { }
-internal enum _FilterState { State_Stopped, State_Paused, State_Running }
-internal enum _PinDirection { PINDIR_INPUT, PINDIR_OUTPUT }
+internal enum _FilterState { }
+internal enum _PinDirection { }
 
 /// <summary>
 /// The persist-stream part: its vtable slot (4 bytes in the module's layout), the dirty flag at +4
