@@ -120,7 +120,7 @@ internal partial class FilterPropertyFrom : System.Windows.Forms.Form
 
     private void button_file_Click(object sender, System.EventArgs e)
     {
-        OpenFileDialog o = new OpenFileDialog();
+        using OpenFileDialog o = new OpenFileDialog();
         o.Title = "Choose HackENT file";
         o.Filter = "HackENT file (*.txt)|*.txt|All Files (*.*)|*.*";
         if(o.ShowDialog() == DialogResult.OK)
