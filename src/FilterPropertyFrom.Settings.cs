@@ -57,7 +57,7 @@ internal partial class FilterPropertyFrom
         CDirectJoyHack* filter = (CDirectJoyHack*)m_pDirectJoyHack;
         if (Module1.Reload(filter) != 0)
         {
-            MessageBox.Show(Module1.GetString((d*)((IntPtr)filter + 568)), "Reload");
+            MessageBox.Show(Module1.GetString((StringRoot*)((IntPtr)filter + 568)), "Reload");
         }
     }
 }

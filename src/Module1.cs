@@ -12,6 +12,7 @@ using System.Security.Policy;
 using System.Threading;
 using System.Windows.Forms;
 using JHDrawLib;
+using CrtImplementationDetails;
 
 internal partial class Module1 {
     /// <summary>
@@ -22,22 +23,22 @@ internal partial class Module1 {
     internal static int unloading;
 
     [FixedAddressValueType]
-    internal static b.Progress.State nativeState;
+    internal static Progress.State nativeState;
 
     [FixedAddressValueType]
     internal static bool isDefaultDomain;
 
     [FixedAddressValueType]
-    internal static b.Progress.State vtablesState;
+    internal static Progress.State vtablesState;
 
     [FixedAddressValueType]
     internal static int initialized;
 
     [FixedAddressValueType]
-    internal static b.Progress.State perAppDomainState;
+    internal static Progress.State perAppDomainState;
 
     [FixedAddressValueType]
-    internal static b.Progress.State perProcessState;
+    internal static Progress.State perProcessState;
 
     /// <summary>
     /// This is the capacity, in slots, of the list between __onexitbegin_app_domain and
@@ -47,7 +48,7 @@ internal partial class Module1 {
     internal static uint __exit_list_size_app_domain;
 
     [FixedAddressValueType]
-    internal static b.i moduleRoot;
+    internal static ObjectRoot moduleRoot;
 
     /// <summary>
     /// This and the next field bound the application-domain exit list. They are equal while the
@@ -533,30 +534,30 @@ internal partial class Module1 {
     }
 
     internal static void ResetPerAppDomainState() {
-        perAppDomainState = b.Progress.State.NotStarted;
+        perAppDomainState = Progress.State.NotStarted;
     }
 
     internal static void ResetVtablesState() {
-        vtablesState = b.Progress.State.NotStarted;
+        vtablesState = Progress.State.NotStarted;
     }
 
     internal static void ResetPerProcessState() {
-        perProcessState = b.Progress.State.NotStarted;
+        perProcessState = Progress.State.NotStarted;
     }
 
     internal static void ResetNativeState() {
-        nativeState = b.Progress.State.NotStarted;
+        nativeState = Progress.State.NotStarted;
     }
 
-    internal static unsafe void InitializeDefaultDomain(b.LanguageSupport* e) {
+    internal static unsafe void InitializeDefaultDomain(LanguageSupport* e) {
         // The message is assigned before ix runs, so a failure there is reported with this text.
-        AssignString((d*)e, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        AssignString((StringRoot*)e, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         ix();
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void RegisterUnloadEvents(b.LanguageSupport* e) {
-        AssignString((d*)e, "The C++ module failed to load during registration for the unload events.\n");
+    internal static unsafe void RegisterUnloadEvents(LanguageSupport* e) {
+        AssignString((StringRoot*)e, "The C++ module failed to load during registration for the unload events.\n");
         // DomainUnload is registered here, and it is the only path that sets unloading.
         RegisterModuleUninitializer(new EventHandler(DomainUnload));
     }
@@ -598,7 +599,7 @@ internal partial class Module1 {
 
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [DebuggerStepThrough]
-    internal static unsafe void Cleanup(b.LanguageSupport* e, Exception innerException) {
+    internal static unsafe void Cleanup(LanguageSupport* e, Exception innerException) {
         try {
             // This mirrors the unload path. The decrement undoes the increment made in Initialize
             // before the exit callbacks run.
@@ -616,11 +617,11 @@ internal partial class Module1 {
 
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static unsafe void Initialize(b.LanguageSupport* e) {
+    internal static unsafe void Initialize(LanguageSupport* e) {
         bool counted = false;
         RuntimeHelpers.PrepareConstrainedRegions();
         try {
-            AssignString((d*)e, "The C++ module failed to load.\n");
+            AssignString((StringRoot*)e, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             // The increment sits in a finally block under a constrained region, so a thread abort
             // cannot land between raising cd and setting counted. Cleanup then undoes the
@@ -639,7 +640,7 @@ internal partial class Module1 {
             }
             // Every stage calls AssignString before it does its work, so the text read here names
             // the last stage that was entered, not the one that succeeded.
-            ThrowModuleLoadException(GetString((d*)e), ex);
+            ThrowModuleLoadException(GetString((StringRoot*)e), ex);
         }
     }
 
@@ -647,17 +648,17 @@ internal partial class Module1 {
     /// Construct must run before any AssignString or GetString on e, because they convert the
     /// stored int back into a handle.
     /// </summary>
-    internal static unsafe b.LanguageSupport* Construct(b.LanguageSupport* e) {
-        AllocRoot((d*)e);
+    internal static unsafe LanguageSupport* Construct(LanguageSupport* e) {
+        AllocRoot((StringRoot*)e);
         return e;
     }
 
-    internal static unsafe void Destruct(b.LanguageSupport* e) {
-        FreeRoot((d*)e);
+    internal static unsafe void Destruct(LanguageSupport* e) {
+        FreeRoot((StringRoot*)e);
     }
 
     [DebuggerStepThrough]
-    internal static unsafe d* AllocRoot(d* e) {
+    internal static unsafe StringRoot* AllocRoot(StringRoot* e) {
         // The handle starts with a null target. GetString returns null until AssignString has run.
         IntPtr value = (IntPtr)GCHandle.Alloc(null);
         *(int*)e = value.ToInt32();
@@ -665,7 +666,7 @@ internal partial class Module1 {
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void FreeRoot(d* e) {
+    internal static unsafe void FreeRoot(StringRoot* e) {
         IntPtr value = new IntPtr(*(int*)e);
         GCHandle gchandle = (GCHandle)value;
         // The slot is zeroed after Free, so a later check reads zero as no handle instead of
@@ -675,14 +676,14 @@ internal partial class Module1 {
     }
 
     [DebuggerStepThrough]
-    internal static unsafe d* AssignString(d* e, string t) {
+    internal static unsafe StringRoot* AssignString(StringRoot* e, string t) {
         IntPtr value = new IntPtr(*(int*)e);
         GCHandle gchandle = (GCHandle)value;
         gchandle.Target = t;
         return e;
     }
 
-    internal static unsafe string GetString(d* e) {
+    internal static unsafe string GetString(StringRoot* e) {
         IntPtr value = new IntPtr(*(int*)e);
         GCHandle gchandle = (GCHandle)value;
         return (string)gchandle.Target;
@@ -735,7 +736,7 @@ internal partial class Module1 {
     }
 
     [DebuggerStepThrough]
-    internal static unsafe ValueType GetRootHandle(b.i* e) {
+    internal static unsafe ValueType GetRootHandle(ObjectRoot* e) {
         uint num = (uint)(*(int*)e);
         // A zero slot means no handle was allocated, and null is returned instead of a GCHandle.
         if (num != 0) {
@@ -747,7 +748,7 @@ internal partial class Module1 {
 
     [DebuggerStepThrough]
     internal static ModuleHandle GetThisModuleHandle() {
-        return typeof(b.ThisModule).Module.ModuleHandle;
+        return typeof(ThisModule).Module.ModuleHandle;
     }
 
     [DebuggerStepThrough]
@@ -809,11 +810,11 @@ internal partial class Module1 {
         // exit, including the early return from the catch block.
         try {
             try {
-                GetDrawing((s*)((IntPtr)e + 20)).load_data(new string(fileName));
+                GetDrawing((DrawJoyHackRoot*)((IntPtr)e + 20)).load_data(new string(fileName));
             } catch (Exception ex) {
                 // The exception text is kept in the handle at offset 568 so it can be read after
                 // the failing HRESULT is returned.
-                AssignString((d*)((IntPtr)e + 568), ex.Message);
+                AssignString((StringRoot*)((IntPtr)e + 568), ex.Message);
                 return -2147467259;
             }
         } finally {
@@ -884,7 +885,7 @@ internal partial class Module1 {
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void FreeRoot(s* e) {
+    internal static unsafe void FreeRoot(DrawJoyHackRoot* e) {
         IntPtr value = new IntPtr(*(int*)e);
         GCHandle gchandle = (GCHandle)value;
         gchandle.Free();
@@ -894,14 +895,14 @@ internal partial class Module1 {
     /// <summary>
     /// This throws if the slot at e is zero or if its target is not a DrawJoyHack.
     /// </summary>
-    internal static unsafe DrawJoyHack GetDrawing(s* e) {
+    internal static unsafe DrawJoyHack GetDrawing(DrawJoyHackRoot* e) {
         IntPtr value = new IntPtr(*(int*)e);
         GCHandle gchandle = (GCHandle)value;
         return (DrawJoyHack)gchandle.Target;
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void FreeRoot(u* e) {
+    internal static unsafe void FreeRoot(FileSystemWatcherRoot* e) {
         IntPtr value = new IntPtr(*(int*)e);
         GCHandle gchandle = (GCHandle)value;
         gchandle.Free();
@@ -912,14 +913,14 @@ internal partial class Module1 {
     /// The same rules apply for the watcher: the slot must hold a live handle whose target is a
     /// FileSystemWatcher.
     /// </summary>
-    internal static unsafe FileSystemWatcher GetWatcher(u* e) {
+    internal static unsafe FileSystemWatcher GetWatcher(FileSystemWatcherRoot* e) {
         IntPtr value = new IntPtr(*(int*)e);
         GCHandle gchandle = (GCHandle)value;
         return (FileSystemWatcher)gchandle.Target;
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void FreeRoot(v* e) {
+    internal static unsafe void FreeRoot(DelegateWrapperRoot* e) {
         IntPtr value = new IntPtr(*(int*)e);
         GCHandle gchandle = (GCHandle)value;
         gchandle.Free();
@@ -1004,7 +1005,7 @@ internal partial class Module1 {
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void FreeRoot(bb* e) {
+    internal static unsafe void FreeRoot(FilterPropertyFromRoot* e) {
         IntPtr value = new IntPtr(*(int*)e);
         GCHandle gchandle = (GCHandle)value;
         gchandle.Free();
@@ -1016,7 +1017,7 @@ internal partial class Module1 {
     /// </summary>
     [ModuleInitializer]
     internal static unsafe void ModuleLoad() {
-        b.LanguageSupport languageSupport;
+        LanguageSupport languageSupport;
         Construct(&languageSupport);
         try {
             Initialize(&languageSupport);
@@ -1051,40 +1052,40 @@ internal partial class Module1 {
     /// is reported with the text of the stage that was running.
     /// </summary>
     [DebuggerStepThrough]
-    internal static unsafe void jl(b.LanguageSupport* e) {
-        AssignString((d*)e, "The C++ module failed to load during vtable initialization.\n");
-        vtablesState = b.Progress.State.Started;
+    internal static unsafe void jl(LanguageSupport* e) {
+        AssignString((StringRoot*)e, "The C++ module failed to load during vtable initialization.\n");
+        vtablesState = Progress.State.Started;
         _initterm_m(vtableInitializers);
-        vtablesState = b.Progress.State.Finished;
+        vtablesState = Progress.State.Finished;
         isDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
         if (!isDefaultDomain) {
             InitializeDefaultDomain(e);
         }
         if (NeedsInitialization() && IsInitializationSafe()) {
             if (iv() && !cc && __native_startup_state == __enative_startup_state.__uninitialized) {
-                AssignString((d*)e, "The C++ module failed to load during native initialization.\n");
-                nativeState = b.Progress.State.Started;
+                AssignString((StringRoot*)e, "The C++ module failed to load during native initialization.\n");
+                nativeState = Progress.State.Started;
                 __native_startup_state = __enative_startup_state.__initializing;
                 _initterm_m(nativeInitializers);
                 __native_startup_state = __enative_startup_state.__initialized;
                 cc = true;
                 cg = true;
-                nativeState = b.Progress.State.Finished;
+                nativeState = Progress.State.Finished;
             }
             if (iu() && !ca) {
-                AssignString((d*)e, "The C++ module failed to load during process initialization.\n");
-                perProcessState = b.Progress.State.Started;
+                AssignString((StringRoot*)e, "The C++ module failed to load during process initialization.\n");
+                perProcessState = Progress.State.Started;
                 _initatexit_m();
                 _initterm_m(perProcessInitializers);
                 ca = true;
-                perProcessState = b.Progress.State.Finished;
+                perProcessState = Progress.State.Finished;
             }
         }
-        AssignString((d*)e, "The C++ module failed to load during appdomain initialization.\n");
-        perAppDomainState = b.Progress.State.Started;
+        AssignString((StringRoot*)e, "The C++ module failed to load during appdomain initialization.\n");
+        perAppDomainState = Progress.State.Started;
         _initatexit_app_domain();
         _initterm_m(perAppDomainInitializers);
-        perAppDomainState = b.Progress.State.Finished;
+        perAppDomainState = Progress.State.Finished;
         initialized = 1;
         RegisterUnloadEvents(e);
     }
@@ -1104,13 +1105,13 @@ internal partial class Module1 {
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool ka() {
-        fixed (b.i* root = &moduleRoot) {
+        fixed (ObjectRoot* root = &moduleRoot) {
             return GetRootHandle(root) != null;
         }
     }
 
     internal static unsafe void jz() {
-        fixed (b.i* root = &moduleRoot) {
+        fixed (ObjectRoot* root = &moduleRoot) {
             *(int*)root = ((IntPtr)GCHandle.Alloc(new object())).ToInt32();
         }
     }
@@ -1128,7 +1129,7 @@ internal partial class Module1 {
     /// nothing, and -1 is returned.
     /// </summary>
     internal static unsafe int AppendExit(void** begin, ref void** end, uint size, delegate*<void> f) {
-        fixed (b.i* root = &moduleRoot) {
+        fixed (ObjectRoot* root = &moduleRoot) {
             lock (((GCHandle)GetRootHandle(root)).Target) {
                 if (begin == null || end - begin >= size) {
                     return -1;
@@ -1198,7 +1199,7 @@ internal partial class Module1 {
         *(int*)((IntPtr)p + 20) = ((IntPtr)GCHandle.Alloc(new DrawJoyHack())).ToInt32();
         *(int*)((IntPtr)p + 24) = ((IntPtr)GCHandle.Alloc(watcher)).ToInt32();
         *(int*)((IntPtr)p + 28) = ((IntPtr)GCHandle.Alloc(wrapper)).ToInt32();
-        AssignString(AllocRoot((d*)((IntPtr)p + 568)), "");
+        AssignString(AllocRoot((StringRoot*)((IntPtr)p + 568)), "");
         return e;
     }
 
@@ -1220,7 +1221,7 @@ internal partial class Module1 {
         // The watcher follows the file, so a change to it reloads it while immediate is on.
         if (*fileName != '\0') {
             string path = Path.GetFullPath(new string(fileName));
-            FileSystemWatcher watcher = GetWatcher((u*)((IntPtr)e + 24));
+            FileSystemWatcher watcher = GetWatcher((FileSystemWatcherRoot*)((IntPtr)e + 24));
             watcher.Path = Path.GetDirectoryName(path);
             watcher.Filter = Path.GetFileName(path);
         }
@@ -1234,11 +1235,11 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void DestroyDirectJoyHack(CDirectJoyHack* e) {
         CDirectJoyHack* p = (CDirectJoyHack*)((IntPtr)e + 180);
-        GetWatcher((u*)((IntPtr)p + 24)).Dispose();
-        FreeRoot((d*)((IntPtr)p + 568));
-        FreeRoot((v*)((IntPtr)p + 28));
-        FreeRoot((u*)((IntPtr)p + 24));
-        FreeRoot((s*)((IntPtr)p + 20));
+        GetWatcher((FileSystemWatcherRoot*)((IntPtr)p + 24)).Dispose();
+        FreeRoot((StringRoot*)((IntPtr)p + 568));
+        FreeRoot((DelegateWrapperRoot*)((IntPtr)p + 28));
+        FreeRoot((FileSystemWatcherRoot*)((IntPtr)p + 24));
+        FreeRoot((DrawJoyHackRoot*)((IntPtr)p + 20));
         DestroyPersistStream((CPersistStream*)((IntPtr)p - 12));
         DestroyTransInPlaceFilter((CTransInPlaceFilter*)e);
         delete((void*)e);
@@ -1272,13 +1273,13 @@ internal partial class Module1 {
     /// Shows the form inside the host's window.
     /// </summary>
     internal static unsafe int Activate(CDirectJoyHackProperties* e, HWND__* hwndParent, tagRECT* pRect, int fModal) {
-        FilterPropertyFrom form = GetForm((bb*)((IntPtr)e + 48));
+        FilterPropertyFrom form = GetForm((FilterPropertyFromRoot*)((IntPtr)e + 48));
         SetParent((HWND__*)form.Handle, hwndParent);
         form.Show();
         return OnActivate((CBasePropertyPage*)e);
     }
 
-    internal static unsafe FilterPropertyFrom GetForm(bb* e) {
+    internal static unsafe FilterPropertyFrom GetForm(FilterPropertyFromRoot* e) {
         IntPtr value = new IntPtr(*(int*)e);
         GCHandle gchandle = (GCHandle)value;
         return (FilterPropertyFrom)gchandle.Target;
@@ -1288,7 +1289,7 @@ internal partial class Module1 {
     /// Frees the page at e. A page that was never connected has no form.
     /// </summary>
     internal static unsafe void DestroyDirectJoyHackProperties(CDirectJoyHackProperties* e) {
-        bb* form = (bb*)((IntPtr)e + 48);
+        FilterPropertyFromRoot* form = (FilterPropertyFromRoot*)((IntPtr)e + 48);
         if (*(int*)form != 0) {
             GetForm(form).Close();
             FreeRoot(form);

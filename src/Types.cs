@@ -18,23 +18,22 @@ internal struct CDirectJoyHackProperties { }
 internal struct IDirectJoyHack { }
 
 /// <summary>
-/// gcroot slots: each holds a GCHandle stored as int. d is the error text, s the DrawJoyHack,
-/// u the FileSystemWatcher, v the delegateWrapper and bb the FilterPropertyFrom.
+/// gcroot slots: each holds a GCHandle stored as int, to the object its name says.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct d { }
+internal struct StringRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct s { }
+internal struct DrawJoyHackRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct u { }
+internal struct FileSystemWatcherRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct v { }
+internal struct DelegateWrapperRoot { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct bb { }
+internal struct FilterPropertyFromRoot { }
 
 internal enum __enative_startup_state {
     __uninitialized,
@@ -42,7 +41,7 @@ internal enum __enative_startup_state {
     __initialized
 }
 
-namespace b {
+namespace CrtImplementationDetails {
     internal class Progress {
         internal enum State {
             NotStarted,
@@ -52,7 +51,7 @@ namespace b {
     }
 
     /// <summary>
-    /// Holds the slot of the text that a failed load reports; used as d*.
+    /// Holds the slot of the text that a failed load reports; used as StringRoot*.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 4)]
     internal struct LanguageSupport { }
@@ -61,7 +60,7 @@ namespace b {
     /// The module root slot: a GCHandle to the object that locks the exit lists.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct i { }
+    internal struct ObjectRoot { }
 
     internal class ThisModule { }
 }

@@ -8,12 +8,12 @@ public unsafe class FilterTests
 {
     private static DrawJoyHack Drawing(CDirectJoyHack* filter)
     {
-        return Module1.GetDrawing((s*)((IntPtr)filter + 20));
+        return Module1.GetDrawing((DrawJoyHackRoot*)((IntPtr)filter + 20));
     }
 
     private static string Text(CDirectJoyHack* filter)
     {
-        return Module1.GetString((d*)((IntPtr)filter + 568));
+        return Module1.GetString((StringRoot*)((IntPtr)filter + 568));
     }
 
     private static void SetFileName(CDirectJoyHack* filter, string name)

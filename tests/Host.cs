@@ -40,7 +40,7 @@ internal static unsafe class Host
 
     internal static T Control<T>(CDirectJoyHackProperties* page, string text) where T : Control
     {
-        foreach (Control control in Module1.GetForm((bb*)((IntPtr)page + 48)).Controls)
+        foreach (Control control in Module1.GetForm((FilterPropertyFromRoot*)((IntPtr)page + 48)).Controls)
         {
             if (control is T found && (text == null || control.Text == text))
             {

@@ -1,5 +1,6 @@
 using System;
 using Xunit;
+using CrtImplementationDetails;
 
 public unsafe class ModuleTests
 {
@@ -9,11 +10,11 @@ public unsafe class ModuleTests
         Assert.Equal(1, Module1.initialized);
         Assert.Equal(1, Module1.cd);
         Assert.True(Module1.ca);
-        Assert.Equal(b.Progress.State.Finished, Module1.vtablesState);
-        Assert.Equal(b.Progress.State.Finished, Module1.perProcessState);
-        Assert.Equal(b.Progress.State.Finished, Module1.perAppDomainState);
+        Assert.Equal(Progress.State.Finished, Module1.vtablesState);
+        Assert.Equal(Progress.State.Finished, Module1.perProcessState);
+        Assert.Equal(Progress.State.Finished, Module1.perAppDomainState);
         // The module has no native initializers, so that stage does not run.
-        Assert.Equal(b.Progress.State.NotStarted, Module1.nativeState);
+        Assert.Equal(Progress.State.NotStarted, Module1.nativeState);
     }
 
     [Fact]
@@ -23,9 +24,9 @@ public unsafe class ModuleTests
         Assert.Equal(0, Module1.initialized);
         Assert.Equal(0, Module1.cd);
         Assert.False(Module1.ca);
-        Assert.Equal(b.Progress.State.NotStarted, Module1.vtablesState);
-        Assert.Equal(b.Progress.State.NotStarted, Module1.perProcessState);
-        Assert.Equal(b.Progress.State.NotStarted, Module1.perAppDomainState);
+        Assert.Equal(Progress.State.NotStarted, Module1.vtablesState);
+        Assert.Equal(Progress.State.NotStarted, Module1.perProcessState);
+        Assert.Equal(Progress.State.NotStarted, Module1.perAppDomainState);
         Assert.True(Module1.co == null && Module1.__onexitbegin_app_domain == null);
 
         Module1.DomainUnload(null, EventArgs.Empty);
@@ -35,6 +36,6 @@ public unsafe class ModuleTests
         Module1.ModuleLoad();
         Assert.Equal(1, Module1.initialized);
         Assert.Equal(1, Module1.cd);
-        Assert.Equal(b.Progress.State.Finished, Module1.perProcessState);
+        Assert.Equal(Progress.State.Finished, Module1.perProcessState);
     }
 }

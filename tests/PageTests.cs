@@ -83,7 +83,7 @@ public unsafe class PageTests
         Host.Control<Button>(page, "&Reload").PerformClick();
         timer.Stop();
         Assert.Contains(path, shown);
-        Assert.Equal(Module1.GetString((d*)((IntPtr)filter + 568)), shown);
+        Assert.Equal(Module1.GetString((StringRoot*)((IntPtr)filter + 568)), shown);
 
         window.Close();
         Module1.DestroyDirectJoyHackProperties(page);
