@@ -73,34 +73,34 @@ internal partial class Module1 {
     internal static __enative_startup_state __native_startup_state;
 
     /// <summary>
-    /// ca: the per-process start is done. cc: the native start is done. cg: this module did the
-    /// native start. cd: how many domains have started the module.
+    /// Whether the per-process and the native start are done, whether this module did the native
+    /// start, and how many domains have started the module.
     /// </summary>
     [FixedAddressValueType]
-    internal static bool ca;
+    internal static bool perProcessInitialized;
 
     [FixedAddressValueType]
-    internal static bool cc;
+    internal static bool nativeInitialized;
 
     [FixedAddressValueType]
-    internal static bool cg;
+    internal static bool nativeInitializedByModule;
 
     [FixedAddressValueType]
-    internal static int cd;
+    internal static int domainCount;
 
     /// <summary>
-    /// The process exit list: co and cn bound it as the application-domain list is bound, and cm
-    /// is its capacity in slots. Both lists hold their function pointers as void*, since Mono
-    /// cannot compile a pointer to a function pointer.
+    /// The process exit list: __onexitbegin_m and __onexitend_m bound it as the application-domain
+    /// list is bound, and __exit_list_size is its capacity in slots. Both lists hold their function
+    /// pointers as void*, since Mono cannot compile a pointer to a function pointer.
     /// </summary>
     [FixedAddressValueType]
-    internal unsafe static void** co;
+    internal unsafe static void** __onexitbegin_m;
 
     [FixedAddressValueType]
-    internal unsafe static void** cn;
+    internal unsafe static void** __onexitend_m;
 
     [FixedAddressValueType]
-    internal static uint cm;
+    internal static uint __exit_list_size;
 
     /// <summary>
     /// The initializer tables hold metadata tokens of this module's methods, run through
@@ -514,7 +514,7 @@ internal partial class Module1 {
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool NeedsInitialization() {
-        return iu() && !ca || iv() && !cc && __native_startup_state == __enative_startup_state.__uninitialized;
+        return HasPerProcess() && !perProcessInitialized || HasNative() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized;
     }
 
     /// <summary>
@@ -550,9 +550,10 @@ internal partial class Module1 {
     }
 
     internal static unsafe void InitializeDefaultDomain(LanguageSupport* e) {
-        // The message is assigned before ix runs, so a failure there is reported with this text.
+        // The message is assigned before DoCallBackInDefaultDomain runs, so a failure there is
+        // reported with this text.
         AssignString((StringRoot*)e, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        ix();
+        DoCallBackInDefaultDomain();
     }
 
     [DebuggerStepThrough]
@@ -568,15 +569,16 @@ internal partial class Module1 {
 
     internal static unsafe int ProcessExitCallback(void* cookie) {
         _exit_callback();
-        ca = false;
-        // _cexit runs only if cg was set. Clearing cg afterwards makes a second exit callback skip
-        // it, and resetting the startup state allows a later start to initialize again.
-        if (cg) {
+        perProcessInitialized = false;
+        // _cexit runs only if nativeInitializedByModule was set. Clearing it afterwards makes a
+        // second exit callback skip it, and resetting the startup state allows a later start to
+        // initialize again.
+        if (nativeInitializedByModule) {
             _cexit();
             __native_startup_state = __enative_startup_state.__uninitialized;
-            cg = false;
+            nativeInitializedByModule = false;
         }
-        cc = false;
+        nativeInitialized = false;
         return 0;
     }
 
@@ -587,12 +589,13 @@ internal partial class Module1 {
         // through, and only after initialization has set the flag. Later calls find unloading
         // already at 1 and do nothing.
         if (initialized != 0 && Interlocked.Exchange(ref unloading, 1) == 0) {
-            // The decrement and the test are one atomic step, so only the caller that brings cd to
-            // zero sees last as true. The exit callbacks run for every domain, but jo runs once.
-            bool last = Interlocked.Decrement(ref cd) == 0;
+            // The decrement and the test are one atomic step, so only the caller that brings
+            // domainCount to zero sees last as true. The exit callbacks run for every domain, but
+            // UninitializeDefaultDomain runs once.
+            bool last = Interlocked.Decrement(ref domainCount) == 0;
             _app_exit_callback();
             if (last) {
-                jo();
+                UninitializeDefaultDomain();
             }
         }
     }
@@ -603,10 +606,10 @@ internal partial class Module1 {
         try {
             // This mirrors the unload path. The decrement undoes the increment made in Initialize
             // before the exit callbacks run.
-            bool last = Interlocked.Decrement(ref cd) == 0;
+            bool last = Interlocked.Decrement(ref domainCount) == 0;
             RunAppExitCallback();
             if (last) {
-                jo();
+                UninitializeDefaultDomain();
             }
         } catch (Exception ex) {
             // If cleanup fails too, both exceptions are passed on together, so the original load
@@ -624,17 +627,17 @@ internal partial class Module1 {
             AssignString((StringRoot*)e, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             // The increment sits in a finally block under a constrained region, so a thread abort
-            // cannot land between raising cd and setting counted. Cleanup then undoes the
+            // cannot land between raising domainCount and setting counted. Cleanup then undoes the
             // increment only when it really happened.
             try {
             } finally {
-                Interlocked.Increment(ref cd);
+                Interlocked.Increment(ref domainCount);
                 counted = true;
             }
-            jl(e);
+            InitializeStages(e);
         } catch (Exception ex) {
-            // When counted is false, cd was never raised, so running Cleanup would lower it below
-            // its real value.
+            // When counted is false, domainCount was never raised, so running Cleanup would
+            // lower it below its real value.
             if (counted) {
                 Cleanup(e, ex);
             }
@@ -690,18 +693,18 @@ internal partial class Module1 {
     }
 
     internal static unsafe void RegisterAppDomainExit() {
-        _atexit_m_appdomain((delegate*<void>)(&kc));
+        _atexit_m_appdomain((delegate*<void>)(&ResetAppDomain));
     }
 
     [DebuggerStepThrough]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool EnsureInitialized() {
-        // ka is checked a second time after jz, so a failed attempt makes this method return false
-        // instead of assuming success.
-        if (!ka()) {
-            jz();
+        // ExitLockExists is checked a second time after CreateExitLock, so a failed attempt makes
+        // this method return false instead of assuming success.
+        if (!ExitLockExists()) {
+            CreateExitLock();
         }
-        return ka();
+        return ExitLockExists();
     }
 
     [DebuggerStepThrough]
@@ -713,9 +716,9 @@ internal partial class Module1 {
             // below. Begin equal to end marks an empty list. The method returns 0 if
             // initialization fails.
             IntPtr intPtr = Marshal.AllocHGlobal(128);
-            co = (void**)intPtr.ToPointer();
-            cn = co;
-            cm = 32u;
+            __onexitbegin_m = (void**)intPtr.ToPointer();
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32u;
             result = 1;
         }
         return result;
@@ -759,7 +762,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void RegisterProcessExit() {
-        _atexit_m((delegate*<void>)(&kn));
+        _atexit_m((delegate*<void>)(&ResetProcess));
     }
 
     internal static unsafe CUnknown* CreateInstance(IUnknown* punk, int* phr) {
@@ -1027,16 +1030,16 @@ internal partial class Module1 {
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool iu() {
+    internal static bool HasPerProcess() {
         return perProcessInitializers.Length != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool iv() {
+    internal static bool HasNative() {
         return nativeInitializers.Length != 0;
     }
 
-    internal static unsafe void ix() {
+    internal static unsafe void DoCallBackInDefaultDomain() {
         // Mono has no call into another domain, so the callback runs on this thread.
         KeepAliveCallback(null);
     }
@@ -1052,7 +1055,7 @@ internal partial class Module1 {
     /// is reported with the text of the stage that was running.
     /// </summary>
     [DebuggerStepThrough]
-    internal static unsafe void jl(LanguageSupport* e) {
+    internal static unsafe void InitializeStages(LanguageSupport* e) {
         AssignString((StringRoot*)e, "The C++ module failed to load during vtable initialization.\n");
         vtablesState = Progress.State.Started;
         _initterm_m(vtableInitializers);
@@ -1062,22 +1065,22 @@ internal partial class Module1 {
             InitializeDefaultDomain(e);
         }
         if (NeedsInitialization() && IsInitializationSafe()) {
-            if (iv() && !cc && __native_startup_state == __enative_startup_state.__uninitialized) {
+            if (HasNative() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized) {
                 AssignString((StringRoot*)e, "The C++ module failed to load during native initialization.\n");
                 nativeState = Progress.State.Started;
                 __native_startup_state = __enative_startup_state.__initializing;
                 _initterm_m(nativeInitializers);
                 __native_startup_state = __enative_startup_state.__initialized;
-                cc = true;
-                cg = true;
+                nativeInitialized = true;
+                nativeInitializedByModule = true;
                 nativeState = Progress.State.Finished;
             }
-            if (iu() && !ca) {
+            if (HasPerProcess() && !perProcessInitialized) {
                 AssignString((StringRoot*)e, "The C++ module failed to load during process initialization.\n");
                 perProcessState = Progress.State.Started;
                 _initatexit_m();
                 _initterm_m(perProcessInitializers);
-                ca = true;
+                perProcessInitialized = true;
                 perProcessState = Progress.State.Finished;
             }
         }
@@ -1094,30 +1097,27 @@ internal partial class Module1 {
     /// The default domain's unload. Only a module whose native or per-process start is done has
     /// anything to undo.
     /// </summary>
-    internal static unsafe void jo() {
-        if (ca || cc) {
+    internal static unsafe void UninitializeDefaultDomain() {
+        if (perProcessInitialized || nativeInitialized) {
             ProcessExitCallback(null);
         }
     }
 
-    /// <summary>
-    /// ka tells whether the lock of the exit lists exists, jz makes it.
-    /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ka() {
+    internal static unsafe bool ExitLockExists() {
         fixed (ObjectRoot* root = &moduleRoot) {
             return GetRootHandle(root) != null;
         }
     }
 
-    internal static unsafe void jz() {
+    internal static unsafe void CreateExitLock() {
         fixed (ObjectRoot* root = &moduleRoot) {
             *(int*)root = ((IntPtr)GCHandle.Alloc(new object())).ToInt32();
         }
     }
 
     internal static unsafe int _atexit_m(delegate*<void> f) {
-        return AppendExit(co, ref cn, cm, f);
+        return AppendExit(__onexitbegin_m, ref __onexitend_m, __exit_list_size, f);
     }
 
     internal static unsafe int _atexit_m_appdomain(delegate*<void> f) {
@@ -1142,7 +1142,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void _exit_callback() {
-        RunExits(ref co, ref cn);
+        RunExits(ref __onexitbegin_m, ref __onexitend_m);
     }
 
     internal static unsafe void _app_exit_callback() {
@@ -1165,17 +1165,17 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// kc undoes the start of this domain and kn that of the process. RegisterAppDomainExit and
-    /// RegisterProcessExit put them on the exit lists.
+    /// ResetAppDomain undoes the start of this domain and ResetProcess that of the process.
+    /// RegisterAppDomainExit and RegisterProcessExit put them on the exit lists.
     /// </summary>
-    internal static void kc() {
+    internal static void ResetAppDomain() {
         ResetInitialized();
         ResetUnloading();
         ResetIsDefaultDomain();
         ResetPerAppDomainState();
     }
 
-    internal static void kn() {
+    internal static void ResetProcess() {
         ResetVtablesState();
         ResetPerProcessState();
         ResetNativeState();
