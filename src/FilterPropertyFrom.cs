@@ -98,7 +98,7 @@ internal partial class FilterPropertyFrom : System.Windows.Forms.Form
         this.Location = new System.Drawing.Point(0,0);
         this.ClientSize = new System.Drawing.Size(360, 150);
         this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
-        this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.testtt);
+        this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.FilterPropertyFrom_KeyDown);
 
 
         this.Controls.Add(this.button_reload);
@@ -114,7 +114,7 @@ internal partial class FilterPropertyFrom : System.Windows.Forms.Form
     }
 
 
-    private void testtt(object sender, System.Windows.Forms.KeyEventArgs e)
+    private void FilterPropertyFrom_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
     {
     }
 

@@ -766,27 +766,28 @@ internal partial class Module1 {
     }
 
     internal static unsafe CUnknown* CreateInstance(IUnknown* punk, int* phr) {
-        // The filter is allocated as 752 raw bytes and built by kr in place. If kr throws, flag
-        // stays false and the finally block frees the memory before the exception leaves.
-        CDirectJoyHack* ptr = (CDirectJoyHack*)@new(752u);
-        CDirectJoyHack* ptr2 = null;
-        bool flag = false;
+        // The filter is allocated as 752 raw bytes and built by ConstructDirectJoyHack in place. If
+        // ConstructDirectJoyHack throws, constructed stays false and the finally block frees the
+        // memory before the exception leaves.
+        CDirectJoyHack* memory = (CDirectJoyHack*)@new(752u);
+        CDirectJoyHack* filter = null;
+        bool constructed = false;
         try {
-            if (ptr != null) {
-                ptr2 = kr(ptr, 0, punk, phr);
+            if (memory != null) {
+                filter = ConstructDirectJoyHack(memory, 0, punk, phr);
             }
-            flag = true;
+            constructed = true;
         } finally {
-            if (!flag) {
-                delete((void*)ptr);
+            if (!constructed) {
+                delete((void*)memory);
             }
         }
         // If allocation returns null, or construction yields null, phr gets a failing HRESULT and
         // null is returned. A null phr is never written.
-        if (ptr2 == null && phr != null) {
+        if (filter == null && phr != null) {
             *phr = -2147024882;
         }
-        return (CUnknown*)ptr2;
+        return (CUnknown*)filter;
     }
 
     internal static unsafe int GetFileName(CDirectJoyHack* e, char* fn) {
@@ -981,22 +982,22 @@ internal partial class Module1 {
     internal static unsafe CUnknown* CreatePropertiesInstance(IUnknown* lpunk, int* phr) {
         // This follows the same allocate, construct and free-on-throw pattern as CreateInstance,
         // but with a 56-byte object.
-        CDirectJoyHackProperties* ptr = (CDirectJoyHackProperties*)@new(56u);
-        CDirectJoyHackProperties* ptr2 = null;
-        bool flag = false;
+        CDirectJoyHackProperties* memory = (CDirectJoyHackProperties*)@new(56u);
+        CDirectJoyHackProperties* page = null;
+        bool constructed = false;
         try {
-            if (ptr != null) {
-                ptr2 = mp(ptr, lpunk, phr);
+            if (memory != null) {
+                page = ConstructDirectJoyHackProperties(memory, lpunk, phr);
             }
-            flag = true;
+            constructed = true;
         } finally {
-            if (!flag) {
-                delete((void*)ptr);
+            if (!constructed) {
+                delete((void*)memory);
             }
         }
         // The caller gets the CUnknown part, which lies 4 bytes into the properties object. A null
         // stays null so the failure check below still works.
-        CUnknown* result = ptr2 != null ? (CUnknown*)((IntPtr)ptr2 + 4) : null;
+        CUnknown* result = page != null ? (CUnknown*)((IntPtr)page + 4) : null;
         if (result == null && phr != null) {
             *phr = -2147024882;
         }
@@ -1185,7 +1186,7 @@ internal partial class Module1 {
     /// Builds the filter in the 752 bytes at e and returns e. pName is the object's name, which
     /// release builds leave null. The IDirectJoyHack part, p, starts at byte 180.
     /// </summary>
-    internal static unsafe CDirectJoyHack* kr(CDirectJoyHack* e, int pName, IUnknown* punk, int* phr) {
+    internal static unsafe CDirectJoyHack* ConstructDirectJoyHack(CDirectJoyHack* e, int pName, IUnknown* punk, int* phr) {
         CDirectJoyHack* p = (CDirectJoyHack*)((IntPtr)e + 180);
         ConstructTransInPlaceFilter((CTransInPlaceFilter*)e, (char*)pName, punk, null, phr, true);
         ConstructPersistStream((CPersistStream*)((IntPtr)p - 12), punk, phr);
@@ -1250,7 +1251,7 @@ internal partial class Module1 {
     /// base gets no resource ids. The filter's IDirectJoyHack pointer (+40) and the form's slot
     /// (+48) stay empty until OnConnect.
     /// </summary>
-    internal static unsafe CDirectJoyHackProperties* mp(CDirectJoyHackProperties* e, IUnknown* lpunk, int* phr) {
+    internal static unsafe CDirectJoyHackProperties* ConstructDirectJoyHackProperties(CDirectJoyHackProperties* e, IUnknown* lpunk, int* phr) {
         ConstructPropertyPage((CBasePropertyPage*)e, null, lpunk, 0, 0);
         *(IDirectJoyHack**)((IntPtr)e + 40) = null;
         *(int*)((IntPtr)e + 48) = 0;
