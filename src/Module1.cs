@@ -663,37 +663,31 @@ internal partial class Module1 {
     [DebuggerStepThrough]
     internal static unsafe StringRoot* AllocRoot(StringRoot* e) {
         // The handle starts with a null target. GetString returns null until AssignString has run.
-        IntPtr value = (IntPtr)GCHandle.Alloc(null);
-        *(int*)e = value.ToInt32();
+        *(int*)e = ((IntPtr)GCHandle.Alloc(null)).ToInt32();
         return e;
     }
 
     [DebuggerStepThrough]
     internal static unsafe void FreeRoot(StringRoot* e) {
-        IntPtr value = new IntPtr(*(int*)e);
-        GCHandle gchandle = (GCHandle)value;
         // The slot is zeroed after Free, so a later check reads zero as no handle instead of
         // reusing a freed one. Converting a zero IntPtr to GCHandle throws.
-        gchandle.Free();
+        ((GCHandle)new IntPtr(*(int*)e)).Free();
         *(int*)e = 0;
     }
 
     [DebuggerStepThrough]
     internal static unsafe StringRoot* AssignString(StringRoot* e, string t) {
-        IntPtr value = new IntPtr(*(int*)e);
-        GCHandle gchandle = (GCHandle)value;
+        GCHandle gchandle = (GCHandle)new IntPtr(*(int*)e);
         gchandle.Target = t;
         return e;
     }
 
     internal static unsafe string GetString(StringRoot* e) {
-        IntPtr value = new IntPtr(*(int*)e);
-        GCHandle gchandle = (GCHandle)value;
-        return (string)gchandle.Target;
+        return (string)((GCHandle)new IntPtr(*(int*)e)).Target;
     }
 
     internal static unsafe void RegisterAppDomainExit() {
-        _atexit_m_appdomain((delegate*<void>)(&ResetAppDomain));
+        _atexit_m_appdomain(&ResetAppDomain);
     }
 
     [DebuggerStepThrough]
@@ -709,14 +703,12 @@ internal partial class Module1 {
 
     [DebuggerStepThrough]
     internal static unsafe int _initatexit_m() {
-        bool flag = true;
         int result = 0;
-        if (EnsureInitialized() == flag) {
+        if (EnsureInitialized()) {
             // 128 bytes hold 32 four-byte function pointers, which matches the capacity of 32 set
             // below. Begin equal to end marks an empty list. The method returns 0 if
             // initialization fails.
-            IntPtr intPtr = Marshal.AllocHGlobal(128);
-            __onexitbegin_m = (void**)intPtr.ToPointer();
+            __onexitbegin_m = (void**)Marshal.AllocHGlobal(128);
             __onexitend_m = __onexitbegin_m;
             __exit_list_size = 32u;
             result = 1;
@@ -726,12 +718,10 @@ internal partial class Module1 {
 
     [DebuggerStepThrough]
     internal static unsafe int _initatexit_app_domain() {
-        bool flag = true;
-        if (EnsureInitialized() == flag) {
+        if (EnsureInitialized()) {
             // Same layout as _initatexit_m, 32 slots. This variant reports 1 even when
             // initialization fails.
-            IntPtr intPtr = Marshal.AllocHGlobal(128);
-            __onexitbegin_app_domain = (void**)intPtr.ToPointer();
+            __onexitbegin_app_domain = (void**)Marshal.AllocHGlobal(128);
             __onexitend_app_domain = __onexitbegin_app_domain;
             __exit_list_size_app_domain = 32u;
         }
@@ -743,8 +733,7 @@ internal partial class Module1 {
         uint num = (uint)(*(int*)e);
         // A zero slot means no handle was allocated, and null is returned instead of a GCHandle.
         if (num != 0) {
-            IntPtr intPtr = new IntPtr(num);
-            return GCHandle.FromIntPtr(intPtr);
+            return GCHandle.FromIntPtr(new IntPtr(num));
         }
         return null;
     }
@@ -762,14 +751,14 @@ internal partial class Module1 {
     }
 
     internal static unsafe void RegisterProcessExit() {
-        _atexit_m((delegate*<void>)(&ResetProcess));
+        _atexit_m(&ResetProcess);
     }
 
     internal static unsafe CUnknown* CreateInstance(IUnknown* punk, int* phr) {
         // The filter is allocated as 752 raw bytes and built by ConstructDirectJoyHack in place. If
         // ConstructDirectJoyHack throws, constructed stays false and the finally block frees the
         // memory before the exception leaves.
-        CDirectJoyHack* memory = (CDirectJoyHack*)@new(752u);
+        CDirectJoyHack* memory = (CDirectJoyHack*)@new((uint)sizeof(CDirectJoyHack));
         CDirectJoyHack* filter = null;
         bool constructed = false;
         try {
@@ -779,7 +768,7 @@ internal partial class Module1 {
             constructed = true;
         } finally {
             if (!constructed) {
-                delete((void*)memory);
+                delete(memory);
             }
         }
         // If allocation returns null, or construction yields null, phr gets a failing HRESULT and
@@ -798,11 +787,9 @@ internal partial class Module1 {
     }
 
     internal static unsafe int Reload(CDirectJoyHack* e) {
-        string value = "";
         // The handle at offset 568 holds the last load error. Clearing it first means a successful
         // reload leaves an empty message, not the text of an earlier failure.
-        GCHandle gchandle = (GCHandle)new IntPtr(*(int*)((IntPtr)e + 568));
-        gchandle.Target = value;
+        AssignString((StringRoot*)((IntPtr)e + 568), "");
         char* fileName = (char*)((IntPtr)e + 36);
         // If the name buffer is empty, the method fails without touching the drawing. The message
         // is left empty.
@@ -890,9 +877,7 @@ internal partial class Module1 {
 
     [DebuggerStepThrough]
     internal static unsafe void FreeRoot(DrawJoyHackRoot* e) {
-        IntPtr value = new IntPtr(*(int*)e);
-        GCHandle gchandle = (GCHandle)value;
-        gchandle.Free();
+        ((GCHandle)new IntPtr(*(int*)e)).Free();
         *(int*)e = 0;
     }
 
@@ -900,16 +885,12 @@ internal partial class Module1 {
     /// This throws if the slot at e is zero or if its target is not a DrawJoyHack.
     /// </summary>
     internal static unsafe DrawJoyHack GetDrawing(DrawJoyHackRoot* e) {
-        IntPtr value = new IntPtr(*(int*)e);
-        GCHandle gchandle = (GCHandle)value;
-        return (DrawJoyHack)gchandle.Target;
+        return (DrawJoyHack)((GCHandle)new IntPtr(*(int*)e)).Target;
     }
 
     [DebuggerStepThrough]
     internal static unsafe void FreeRoot(FileSystemWatcherRoot* e) {
-        IntPtr value = new IntPtr(*(int*)e);
-        GCHandle gchandle = (GCHandle)value;
-        gchandle.Free();
+        ((GCHandle)new IntPtr(*(int*)e)).Free();
         *(int*)e = 0;
     }
 
@@ -918,16 +899,12 @@ internal partial class Module1 {
     /// FileSystemWatcher.
     /// </summary>
     internal static unsafe FileSystemWatcher GetWatcher(FileSystemWatcherRoot* e) {
-        IntPtr value = new IntPtr(*(int*)e);
-        GCHandle gchandle = (GCHandle)value;
-        return (FileSystemWatcher)gchandle.Target;
+        return (FileSystemWatcher)((GCHandle)new IntPtr(*(int*)e)).Target;
     }
 
     [DebuggerStepThrough]
     internal static unsafe void FreeRoot(DelegateWrapperRoot* e) {
-        IntPtr value = new IntPtr(*(int*)e);
-        GCHandle gchandle = (GCHandle)value;
-        gchandle.Free();
+        ((GCHandle)new IntPtr(*(int*)e)).Free();
         *(int*)e = 0;
     }
 
@@ -982,7 +959,7 @@ internal partial class Module1 {
     internal static unsafe CUnknown* CreatePropertiesInstance(IUnknown* lpunk, int* phr) {
         // This follows the same allocate, construct and free-on-throw pattern as CreateInstance,
         // but with a 56-byte object.
-        CDirectJoyHackProperties* memory = (CDirectJoyHackProperties*)@new(56u);
+        CDirectJoyHackProperties* memory = (CDirectJoyHackProperties*)@new((uint)sizeof(CDirectJoyHackProperties));
         CDirectJoyHackProperties* page = null;
         bool constructed = false;
         try {
@@ -992,7 +969,7 @@ internal partial class Module1 {
             constructed = true;
         } finally {
             if (!constructed) {
-                delete((void*)memory);
+                delete(memory);
             }
         }
         // The caller gets the CUnknown part, which lies 4 bytes into the properties object. A null
@@ -1010,9 +987,7 @@ internal partial class Module1 {
 
     [DebuggerStepThrough]
     internal static unsafe void FreeRoot(FilterPropertyFromRoot* e) {
-        IntPtr value = new IntPtr(*(int*)e);
-        GCHandle gchandle = (GCHandle)value;
-        gchandle.Free();
+        ((GCHandle)new IntPtr(*(int*)e)).Free();
         *(int*)e = 0;
     }
 
@@ -1243,7 +1218,7 @@ internal partial class Module1 {
         FreeRoot((DrawJoyHackRoot*)((IntPtr)p + 20));
         DestroyPersistStream((CPersistStream*)((IntPtr)p - 12));
         DestroyTransInPlaceFilter((CTransInPlaceFilter*)e);
-        delete((void*)e);
+        delete(e);
     }
 
     /// <summary>
@@ -1281,9 +1256,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe FilterPropertyFrom GetForm(FilterPropertyFromRoot* e) {
-        IntPtr value = new IntPtr(*(int*)e);
-        GCHandle gchandle = (GCHandle)value;
-        return (FilterPropertyFrom)gchandle.Target;
+        return (FilterPropertyFrom)((GCHandle)new IntPtr(*(int*)e)).Target;
     }
 
     /// <summary>
@@ -1296,6 +1269,6 @@ internal partial class Module1 {
             FreeRoot(form);
         }
         DestroyPropertyPage((CBasePropertyPage*)e);
-        delete((void*)e);
+        delete(e);
     }
 }
