@@ -40,54 +40,54 @@ internal static unsafe class BaseClasses
 {
     internal static int Objects;
 
-    internal static CTransInPlaceFilter* ConstructTransInPlaceFilter(CTransInPlaceFilter* p0, char* name, IUnknown* punk, _GUID* clsid, int* phr, bool modifiesData)
+    internal static CTransInPlaceFilter* ConstructTransInPlaceFilter(CTransInPlaceFilter* filter, char* name, IUnknown* punk, _GUID* clsid, int* phr, bool modifiesData)
     {
         Objects++;
-        return p0;
+        return filter;
     }
 
-    internal static void DestroyTransInPlaceFilter(CTransInPlaceFilter* p0)
+    internal static void DestroyTransInPlaceFilter(CTransInPlaceFilter* filter)
     {
         Objects--;
     }
 
-    internal static CPersistStream* ConstructPersistStream(CPersistStream* p0, IUnknown* punk, int* phr)
+    internal static CPersistStream* ConstructPersistStream(CPersistStream* stream, IUnknown* punk, int* phr)
     {
-        *(int*)((byte*)p0 + 4) = 0;
-        *(int*)((byte*)p0 + 8) = 0;
-        return p0;
+        *(int*)((byte*)stream + 4) = 0;
+        *(int*)((byte*)stream + 8) = 0;
+        return stream;
     }
 
     /// <summary>The persist-stream part holds nothing to release.</summary>
-    internal static void DestroyPersistStream(CPersistStream* p0) { }
+    internal static void DestroyPersistStream(CPersistStream* stream) { }
 
-    internal static int SetDirty(CPersistStream* p0, int fDirty)
+    internal static int SetDirty(CPersistStream* stream, int fDirty)
     {
-        *(int*)((byte*)p0 + 4) = fDirty;
+        *(int*)((byte*)stream + 4) = fDirty;
         return 0;
     }
 
     /// <summary>S_OK when dirty, S_FALSE when not.</summary>
-    internal static int IsDirty(CPersistStream* p0)
+    internal static int IsDirty(CPersistStream* stream)
     {
-        return *(int*)((byte*)p0 + 4) != 0 ? 0 : 1;
+        return *(int*)((byte*)stream + 4) != 0 ? 0 : 1;
     }
 
-    internal static int GetInterface(IUnknown* p0, void** ppv)
+    internal static int GetInterface(IUnknown* unknown, void** ppv)
     {
-        *ppv = p0;
+        *ppv = unknown;
         return 0;
     }
 
     /// <summary>The page's dirty flag is at +28; a new page is not dirty.</summary>
-    internal static CBasePropertyPage* ConstructPropertyPage(CBasePropertyPage* p0, char* name, IUnknown* punk, int dialogId, int titleId)
+    internal static CBasePropertyPage* ConstructPropertyPage(CBasePropertyPage* page, char* name, IUnknown* punk, int dialogId, int titleId)
     {
-        *(int*)((byte*)p0 + 28) = 0;
+        *(int*)((byte*)page + 28) = 0;
         Objects++;
-        return p0;
+        return page;
     }
 
-    internal static void DestroyBaseObject(CBaseObject* p0)
+    internal static void DestroyBaseObject(CBaseObject* baseObject)
     {
         Objects--;
     }

@@ -36,9 +36,9 @@ internal static unsafe class Win32
         return dest;
     }
 
-    internal static int GuidEquals(_GUID* p0, _GUID* p1)
+    internal static int GuidEquals(_GUID* left, _GUID* right)
     {
-        return *(Guid*)p0 == *(Guid*)p1 ? 1 : 0;
+        return *(Guid*)left == *(Guid*)right ? 1 : 0;
     }
 
     /// <summary>
